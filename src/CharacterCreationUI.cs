@@ -1129,7 +1129,7 @@ namespace ELLEDEX.UI.Ingame.CharacterCreation
                     m_characterCreator.SetFace((FaceCustomizationItemData)_itemVariantSO);
                     break;
                 case HeadBaseCategory.RestingFace: 
-                    m_characterCreator.SetRestingFace((FacialExpressionCustomizationItemData)_itemVariantSO);
+                    m_characterCreator.SetRestingFace((FacialExpressionCustomizationItemVariant_SO)_itemVariantSO);
                     break;
                 case HeadBaseCategory.FaceDetail: 
                     m_characterCreator.SetFaceDetails((TextureArrayCustomizationItemVariant_SO)_itemVariantSO);

@@ -1,5 +1,5 @@
-using MM.CharacterCreation;
-using MM.CharacterCreation.Items;
+using ELLEDEX.CharacterCreation;
+using ELLEDEX.CharacterCreation.Items;
 using ELLEDEX.UI.Core;
 using ELLEDEX.UI.Core.Tooltips;
 using System;

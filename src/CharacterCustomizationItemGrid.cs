@@ -1,6 +1,6 @@
 using LB_Utility.Maths;
-using MM.CharacterCreation;
-using MM.CharacterCreation.Items;
+using ELLEDEX.CharacterCreation;
+using ELLEDEX.CharacterCreation.Items;
 using ELLEDEX.UI.Core;
 using System;
 using System.Collections.Generic;

@@ -16,7 +16,7 @@ namespace ELLEDEX.UI.Ingame.CharacterCreation
         [SerializeField] private CanvasGroup m_canvasGroupAll = null;
         [SerializeField] private CanvasGroup m_canvasGroupLayout = null;
 
-        [SerializeField] private MM.CharacterCreation.CharacterCustomizationMode m_eCustomizationMode = default;
+        [SerializeField] private ELLEDEX.CharacterCreation.CharacterCustomizationMode m_eCustomizationMode = default;
         [SerializeField] private GameObject m_goRaycastBlocker = null;
         [SerializeField] private GameObject m_goLayout = null;
 
@@ -32,7 +32,7 @@ namespace ELLEDEX.UI.Ingame.CharacterCreation
 
         internal static event ActiveCustomizationAreaChangedEvent OnActiveCustomizationAreaChanged = null;
 
-        public MM.CharacterCreation.CharacterCustomizationMode eCustomizationMode { get => this.m_eCustomizationMode; }
+        public ELLEDEX.CharacterCreation.CharacterCustomizationMode eCustomizationMode { get => this.m_eCustomizationMode; }
 
         public RectTransform RectTransform { get => this.m_rectTransform; }
 

@@ -1,0 +1,8 @@
+namespace ELLEDEX.CharacterCreation
+{
+    public enum BodyArea
+    {
+        Body,
+        Head
+    }
+}

@@ -1,0 +1,11 @@
+namespace ELLEDEX.CharacterCreation
+{
+    public enum CharacterCustomizationMode
+    {
+        None,
+        BodyBase,
+        BodyStyle,
+        HeadBase,
+        HeadStyle
+    }
+}

@@ -1,0 +1,7 @@
+namespace ELLEDEX.InputUtils
+{
+    public enum ControllerMapRuleSet
+    {
+        Save_Filebrowser
+    }
+}

@@ -1,0 +1,9 @@
+namespace ELLEDEX.CharacterCreation
+{
+    public enum FinishCustomizationMode
+    {
+        Saved,
+        Locked,
+        Reverted
+    }
+}

@@ -1,0 +1,7 @@
+namespace ELLEDEX.UI.Core.Tooltips
+{
+    public interface ITooltipProvider
+    {
+        string strGetTooltip();
+    }
+}
