@@ -335,6 +335,16 @@ namespace Example
             }
         }
 
+        /// <summary>
+        /// Unloads the scene: its objects stop, as they would when destroyed.
+        /// </summary>
+        public void Unload()
+        {
+            this.m_goScreen.SetActive(false);
+            this.m_goTexturePicker.SetActive(false);
+            this.m_goManagers.SetActive(false);
+        }
+
         #endregion Scene Building
 
         #region Input

@@ -525,10 +525,12 @@ namespace ELLEDEX.UI.Ingame.CharacterCreation
         
         /// <summary>
         /// Uses SetTextWithoutNotify, so loading a saved name does not run the validity colouring.
+        /// The validity itself follows the loaded name, so save and finish accept it.
         /// </summary>
         private void OnConfigurationLoaded(CharacterCustomizationSaveData _config)
         {
             m_nameInputField.SetTextWithoutNotify(_config.m_strCharacterName);
+            m_bNameValid = m_characterCreator.bValidateName(_config.m_strCharacterName);
         }
         
         /// <summary>

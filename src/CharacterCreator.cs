@@ -80,9 +80,14 @@ namespace ELLEDEX.CharacterCreation
             OnConfigurationLoaded?.Invoke(this.m_configuration);
         }
 
+        /// <summary>
+        /// The library keeps one file per name, so a character without a usable name is not written
+        /// there; export still goes on from _onSaved.
+        /// </summary>
         public void SaveToLibrary(Action _onSaved = null)
         {
-            MonoBehaviourSingleton<SaveLoadManager>.Instance.SaveCharacterToLibrary(this.m_configuration);
+            if (this.bValidateName(this.m_configuration.m_strCharacterName))
+                MonoBehaviourSingleton<SaveLoadManager>.Instance.SaveCharacterToLibrary(this.m_configuration);
 
             OnConfigurationSaved?.Invoke(this.m_configuration);
 

@@ -1,17 +1,21 @@
 // Stand-ins for the platform's on-screen keyboard and the system's file browser: no platform here.
 // Both read what the user types from standard input.
 using System;
+using UnityEngine;
 
 namespace ELLEDEX.Platforms
 {
     public static class OnScreenKeyboard
     {
-        /// <summary>Prints the description and reads one line as the typed text; submitted when a line was read.</summary>
+        /// <summary>
+        /// Prints the description and reads one line as the typed text; submitted when a line was
+        /// read. Like a platform keyboard, it answers later: at the end of the frame.
+        /// </summary>
         public static bool bShowOnScreenKeyboard(uint _uiMaxLength, string _strText, string _strDescription, Action<string, bool> _onClosed)
         {
             Console.WriteLine($"[keyboard] {_strDescription} ({_uiMaxLength}): {_strText}");
             string strLine = Console.In.ReadLine();
-            _onClosed(strLine ?? _strText, strLine != null);
+            Time.s_onEndOfFrame += () => _onClosed(strLine ?? _strText, strLine != null);
             return true;
         }
     }

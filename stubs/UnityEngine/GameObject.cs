@@ -190,11 +190,18 @@ namespace UnityEngine
     {
         public static int frameCount { get; private set; }
 
+        /// <summary>What a platform dialog answers once the frame that opened it is over.</summary>
+        internal static Action s_onEndOfFrame = null;
+
         /// <summary>The host's call: runs one frame.</summary>
         public static void RunFrame()
         {
             frameCount++;
             MonoBehaviour.RunFrame();
+
+            Action onEndOfFrame = s_onEndOfFrame;
+            s_onEndOfFrame = null;
+            onEndOfFrame?.Invoke();
         }
     }
 }
