@@ -65,6 +65,8 @@ namespace Example
             this.m_goCamera = Go("Camera", this.m_goManagers);
             this.m_goBodyAnchor = Go("BodyAnchor", this.m_goManagers);
             this.m_goBodyAnchor.transform.position = new Vector3(0, 1, -3);
+            // The camera starts on the body, as the scene was saved.
+            this.m_goCamera.transform.position = this.m_goBodyAnchor.transform.position;
             GameObject goHeadAnchor = Go("HeadAnchor", this.m_goManagers);
             goHeadAnchor.transform.position = new Vector3(0, 1.6f, -1);
 

@@ -9,10 +9,6 @@ namespace UnityEngine
         public float x, y;
 
         public Vector2(float _fX, float _fY) { this.x = _fX; this.y = _fY; }
-
-        public static Vector2 zero => new Vector2(0, 0);
-
-        public override string ToString() => $"({this.x:0.##}, {this.y:0.##})";
     }
 
     [Serializable]
@@ -33,8 +29,6 @@ namespace UnityEngine
         public Vector3(float _fX, float _fY, float _fZ) { this.x = _fX; this.y = _fY; this.z = _fZ; }
 
         public static Vector3 operator +(Vector3 _a, Vector3 _b) => new Vector3(_a.x + _b.x, _a.y + _b.y, _a.z + _b.z);
-
-        public override string ToString() => $"({this.x:0.##}, {this.y:0.##}, {this.z:0.##})";
     }
 
     [Serializable]
@@ -71,7 +65,5 @@ namespace UnityEngine
 
         /// <summary>The upper bound is excluded.</summary>
         public static int Range(int _iMin, int _iMax) => s_random.Next(_iMin, _iMax);
-
-        public static float Range(float _fMin, float _fMax) => _fMin + value * (_fMax - _fMin);
     }
 }
