@@ -48,10 +48,10 @@ namespace ELLEDEX.UI.Ingame.CharacterCreation
             this.m_color2Toggle.onValueChanged.AddListener(this.OnEditColor2Changed);
 
             this.m_unlinkButton.onClick.AddListener(this.OnUnlinkButtonClicked);
-            this.m_unlinkButton.gameObject.SetActive(true);
+            this.m_unlinkButton.gameObject.SetActive(false);
 
             this.m_linkButton.onClick.AddListener(this.OnLinkButtonClicked);
-            this.m_linkButton.gameObject.SetActive(false);
+            this.m_linkButton.gameObject.SetActive(true);
 
             this.m_colorPicker.currentColor = this.m_color1;
             this.m_colorPicker.OnNewColorChanged.AddListener(this.OnColorPickerColorChanged);
