@@ -538,7 +538,7 @@ namespace ELLEDEX.UI.Ingame.CharacterCreation
         /// look. Joystick players get the on-screen keyboard; a cancelled keyboard leaves the text
         /// unchanged.
         /// </summary>
-        private void OnSelectInputField(string arg0)
+        private void OnSelectInputField(string _strName)
         {
             SetActiveEditingTool(EditingTool.Name);
             m_nameInputField.placeholder.gameObject.SetActive(false);

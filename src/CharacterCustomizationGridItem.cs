@@ -66,7 +66,7 @@ namespace ELLEDEX.UI.Ingame.CharacterCreation
             // and the selected state is restored, because OnDataSet clears it.
             if (ButtonTooltipDisplay.ActiveTooltipProvider != null && ButtonTooltipDisplay.ActiveTooltipProvider.Equals(this))
             {
-                ButtonTooltipDisplay.OnTooltipChangedOnActiveTooltipProvider?.Invoke((ITooltipProvider)this);
+                ButtonTooltipDisplay.OnTooltipChangedOnActiveTooltipProvider?.Invoke(this);
                 this.OnPointerEntered();
             }
         }
