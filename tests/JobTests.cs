@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests;
 
-// One test per job of GAPS.md section 5.
+// One test per job.
 public class JobTests : SceneTest
 {
     private const string c_strBodyBase = "m_strBodyType m_strIdlePose m_v2SkinColorSliderValues m_v2RelativeBodySize m_v2RelativeHeadSize";
